@@ -6,6 +6,7 @@ using System.Drawing;
 using IntelliLock;
 namespace IntelliLock
 {
+	[GrwFI592pWHL3iNFtbK.License]
 	public class MyDialogBox : System.Windows.Forms.Form
 	{
 		internal System.Windows.Forms.Label MessageLabel;

@@ -7,6 +7,12 @@ namespace SplitFileDialogs
 	{
 		private System.ComponentModel.IContainer components;
 
+		public AboutDialog()
+		{
+			InitializeComponent();
+			textBoxDescription.Text = GetLicenseSummary() + GetLicenseDetails();
+		}
+
 		/// <summary>
 		/// Releases designer components only on explicit disposal, never from the finalizer path.
 		/// </summary>

@@ -14,8 +14,8 @@ namespace SplitFileDispatch
 			: base()
 		{
 			dispatcherProgressInfo = new ProgressReporting.DispatcherProgress();
-			AddProcessor("#FileSliceProcessor", typeof(FileSliceProcessor));
-			AddProcessor("#FileMergerProcessor", typeof(FileMergerProcessor));
+			AddProcessor("#FileSliceProcessor", typeof(FileBlocks.BlockCopier));
+			AddProcessor("#FileMergerProcessor", typeof(FileSplitting.FileSplitProcessor));
 		}
 
 		public override void Start()
@@ -25,7 +25,7 @@ namespace SplitFileDispatch
 
 			ProgressReporting.DispatcherProgress dispatcherProgressInfo = (ProgressReporting.DispatcherProgress)this.dispatcherProgressInfo;
 
-			dispatcherProgressInfo.TotalBytes = (Int64)Settings[Settings2.SettingKeys.FileSizeKey];
+			dispatcherProgressInfo.TotalBytes = (Int64)Settings[Settings2.SettingKeys.PartSizeKey];
 			string filename = (string)Settings[Settings2.SettingKeys.SourcePathKey];
 
 			Int64 fSize = dispatcherProgressInfo.TotalBytes;
@@ -39,30 +39,30 @@ namespace SplitFileDispatch
 				SplitTask _task = new SplitTask(TaskUtils.GenerateUniqueName());
 
 				TaskModels.BlockCopyJob task = (TaskModels.BlockCopyJob)_task.Data;
-				task.FileBlockInfo.blockIndex = i;
+				task.FileBlockInfo.BlockNumber = i;
 				// First part uses secondCutValue when it is non-zero and every later part uses
 				// cutValue; offset advances by the nominal size even when the last part is
 				// shorter.
-				task.FileBlockInfo.cutType = cutType;
+				task.FileBlockInfo.SourcePath = filename;
 				// Suffix is zero-padded to the digit count of numBlocks, so 12 parts give
 				// ".seg01.01" to ".seg01.12" and names sort in part order.
-				task.FileBlockInfo.fileName = filename + ".seg01." + i.ToString().PadLeft(numBlocks.ToString().Length, '0');
-				task.FileBlockInfo.offset = numBytes;
+				task.FileBlockInfo.PartFileName = filename + ".seg01." + i.ToString().PadLeft(numBlocks.ToString().Length, '0');
+				task.FileBlockInfo.Position = numBytes;
 				if (0 != secondCutValue && 1 == i) {
 					numBytes += secondCutValue;
 					// Remaining size caps bytesToCopy, e.g. fSize 250 with cutValue 100 gives
 					// parts of 100, 100, 50.
 					if (fSize < secondCutValue) {
-						task.FileBlockInfo.bytesToCopy = fSize;
+						task.FileBlockInfo.Length = fSize;
 					} else {
-						task.FileBlockInfo.bytesToCopy = secondCutValue;
+						task.FileBlockInfo.Length = secondCutValue;
 					}
 				} else {
 					numBytes += cutValue;
 					if (fSize < cutValue) {
-						task.FileBlockInfo.bytesToCopy = fSize;
+						task.FileBlockInfo.Length = fSize;
 					} else {
-						task.FileBlockInfo.bytesToCopy = cutValue;
+						task.FileBlockInfo.Length = cutValue;
 					}
 				}
 				// fSize can go negative after the last part; no later iteration reads it while
@@ -111,7 +111,7 @@ namespace SplitFileDispatch
 					dispatcherProgressInfo.LastBytes++;
 					// Finished bytes move into the base so live per-task progress counts only
 					// unfinished work.
-					dispatcherProgressInfo.SetBaseBytes(dispatcherProgressInfo.BytesDone() + ((TaskModels.BlockCopyJob)task.Data).FileBlockInfo.bytesCopied);
+					dispatcherProgressInfo.SetBaseBytes(dispatcherProgressInfo.BytesDone() + ((TaskModels.BlockCopyJob)task.Data).FileBlockInfo.ReadBytes);
 					if (0 == DecTotalTasksCount())
 					{
 						dispatcherProgressInfo.StopTime = DateTime.Now;

@@ -35,7 +35,7 @@ namespace App.Licensing
         private const uint ModeTwo = 2u;
         private const uint ModeThree = 3u;
         private const uint ModeFour = 4u;
-        private static System.Collections.SortedList licenseCache;
+        internal static System.Collections.SortedList licenseCache = new System.Collections.SortedList();
         private static System.Collections.SortedList secondaryCache;
         internal static byte[] KeyMaterial;
         private uint stateA;
@@ -447,7 +447,7 @@ namespace App.Licensing
                     if (entryAssembly == null)
                     {
                         StringBuilder fileName = new StringBuilder(260);
-                        GetModuleFileName(new ModuleHandle(null, IntPtr.Zero), fileName, fileName.Capacity);
+                        GetModuleFileName(default(ModuleHandle), fileName, fileName.Capacity);
                         cachedExecutablePath = Path.GetFullPath(fileName.ToString());
                     }
                     else
