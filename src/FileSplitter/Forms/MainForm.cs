@@ -384,7 +384,8 @@ namespace FileSplitter.Forms
 
 		private void MainForm_Resize(object sender, EventArgs e)
 		{
-			if (WindowState == FormWindowState.Minimized && Settings.Default.MinimizeToTray)
+			// while the icon shows, the window is in the tray already: Show may still report it minimized
+			if (WindowState == FormWindowState.Minimized && Settings.Default.MinimizeToTray && !notifyIcon.Visible)
 			{
 				Hide();
 				notifyIcon.Visible = true;
