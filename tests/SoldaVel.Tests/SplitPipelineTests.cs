@@ -36,8 +36,13 @@ namespace SoldaVel.Tests
 
         private static SplitFileDispatcher StartSplit(string path, long partSize, long firstPartSize, long partCount)
         {
+            return StartSplit(path, new FileInfo(path).Length, partSize, firstPartSize, partCount);
+        }
+
+        private static SplitFileDispatcher StartSplit(string path, long fileSize, long partSize, long firstPartSize, long partCount)
+        {
             SplitFileDispatcher dispatcher = new SplitFileDispatcher();
-            dispatcher.Settings[Settings2.SettingKeys.PartSizeKey] = new FileInfo(path).Length;
+            dispatcher.Settings[Settings2.SettingKeys.PartSizeKey] = fileSize;
             dispatcher.Settings[Settings2.SettingKeys.SourcePathKey] = path;
             dispatcher.Settings[Settings2.SettingKeys.OutputPathKey] = partSize;
             dispatcher.Settings[Settings2.SettingKeys.FileNameKey] = firstPartSize;
@@ -102,6 +107,15 @@ namespace SoldaVel.Tests
 
             Assert.Empty(Parts());
             Assert.True(((DispatcherProgress)dispatcher.ProgressInfo).LastBytes < 64);
+        }
+
+        [Fact]
+        public void ACopyThatFailsStillEndsTheRun()
+        {
+            DispatcherProgress progress = WaitForEnd(StartSplit(Path.Combine(folder, "missing.bin"), 2048, 1024, 0, 2));
+
+            Assert.Equal(2, progress.LastBytes);
+            Assert.Empty(Directory.GetFiles(folder, "*.seg*"));
         }
 
         [Fact]

@@ -65,82 +65,66 @@ namespace App.Licensing
         // machine name
         internal static string CwHbQxVWO()
         {
-            if (!hasMachineId)
-            {
-                cachedMachineId = Environment.MachineName;
-                hasMachineId = true;
-            }
-            return cachedMachineId;
+            return ReadOnce(ref cachedMachineId, ref hasMachineId, () => Environment.MachineName);
         }
 
         // processor id
         internal static string cp()
         {
-            if (!hasCpuId)
-            {
-                cachedCpuId = ReadManagementValue("Win32_Processor", "ProcessorId");
-                hasCpuId = true;
-            }
-            return cachedCpuId;
+            return ReadOnce(ref cachedCpuId, ref hasCpuId, () => ReadManagementValue("Win32_Processor", "ProcessorId"));
         }
 
         // serial number of the first disk
         internal static string Y5rY9dMA6()
         {
-            if (!hasDiskId)
-            {
-                cachedDiskId = ReadManagementValue("Win32_DiskDrive", "SerialNumber");
-                hasDiskId = true;
-            }
-            return cachedDiskId;
+            return ReadOnce(ref cachedDiskId, ref hasDiskId, () => ReadManagementValue("Win32_DiskDrive", "SerialNumber"));
         }
 
         // address of the first network adapter that has one
         internal static string kiriO7g6t()
         {
-            if (!hasMacAddress)
-            {
-                cachedMacAddress = "";
-                try
-                {
-                    foreach (NetworkInterface adapter in NetworkInterface.GetAllNetworkInterfaces())
-                    {
-                        string address = adapter.GetPhysicalAddress().ToString();
-                        if (address.Length > 0)
-                        {
-                            cachedMacAddress = address;
-                            break;
-                        }
-                    }
-                }
-                catch
-                {
-                }
-                hasMacAddress = true;
-            }
-            return cachedMacAddress;
+            return ReadOnce(ref cachedMacAddress, ref hasMacAddress, ReadMacAddress);
         }
 
         // BIOS serial number
         internal static string DWBvj0VLf()
         {
-            if (!hasBiosId)
-            {
-                cachedBiosId = ReadManagementValue("Win32_BIOS", "SerialNumber");
-                hasBiosId = true;
-            }
-            return cachedBiosId;
+            return ReadOnce(ref cachedBiosId, ref hasBiosId, () => ReadManagementValue("Win32_BIOS", "SerialNumber"));
         }
 
         // board serial number
         internal static string cq()
         {
-            if (!hasBoardId)
+            return ReadOnce(ref cachedBoardId, ref hasBoardId, () => ReadManagementValue("Win32_BaseBoard", "SerialNumber"));
+        }
+
+        private static string ReadOnce(ref string cached, ref bool has, Func<string> read)
+        {
+            if (!has)
             {
-                cachedBoardId = ReadManagementValue("Win32_BaseBoard", "SerialNumber");
-                hasBoardId = true;
+                cached = read();
+                has = true;
             }
-            return cachedBoardId;
+            return cached;
+        }
+
+        private static string ReadMacAddress()
+        {
+            try
+            {
+                foreach (NetworkInterface adapter in NetworkInterface.GetAllNetworkInterfaces())
+                {
+                    string address = adapter.GetPhysicalAddress().ToString();
+                    if (address.Length > 0)
+                    {
+                        return address;
+                    }
+                }
+            }
+            catch
+            {
+            }
+            return "";
         }
 
         /// <summary>
