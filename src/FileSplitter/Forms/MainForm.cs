@@ -39,6 +39,9 @@ namespace FileSplitter.Forms
 		internal OpenFileDialog openFileDialog;
 		private ImageList buttonImages;
 
+		// the part sizes offered before "Custom"
+		private static readonly long[] partSizePresets = { Settings2.FileSizeLimits.SmallFileLimit, Settings2.FileSizeLimits.MediumFileLimit, Settings2.FileSizeLimits.LargeFileLimit };
+
 		internal readonly SplitFileDispatch.SplitFileDispatcher dispatcher = new SplitFileDispatch.SplitFileDispatcher();
 
 		public MainForm()
@@ -134,11 +137,11 @@ namespace FileSplitter.Forms
 			partSizeComboBox.DropDownStyle = ComboBoxStyle.DropDownList;
 			partSizeComboBox.Location = new Point(168, 118);
 			partSizeComboBox.Size = new Size(180, 21);
-			partSizeComboBox.Items.AddRange(new object[] {
-				FileSystemHelper.FormatBytes(Settings2.FileSizeLimits.SmallFileLimit) + " bytes",
-				FileSystemHelper.FormatBytes(Settings2.FileSizeLimits.MediumFileLimit) + " bytes",
-				FileSystemHelper.FormatBytes(Settings2.FileSizeLimits.LargeFileLimit) + " bytes",
-				"Custom"});
+			foreach (long preset in partSizePresets)
+			{
+				partSizeComboBox.Items.Add(FileSystemHelper.FormatBytes(preset) + " bytes");
+			}
+			partSizeComboBox.Items.Add("Custom");
 			partSizeComboBox.SelectedIndex = 0;
 			// 
 			// customSizeUpDown
@@ -307,8 +310,7 @@ namespace FileSplitter.Forms
 				return;
 			}
 
-			long[] presets = { Settings2.FileSizeLimits.SmallFileLimit, Settings2.FileSizeLimits.MediumFileLimit, Settings2.FileSizeLimits.LargeFileLimit };
-			long partSize = partSizeComboBox.SelectedIndex < presets.Length ? presets[partSizeComboBox.SelectedIndex] : customSizeUpDown.AsInteger * 1024;
+			long partSize = partSizeComboBox.SelectedIndex < partSizePresets.Length ? partSizePresets[partSizeComboBox.SelectedIndex] : customSizeUpDown.AsInteger * 1024;
 			long firstPartSize = firstPartUpDown.AsInteger * 1024;
 			long rest = fileSize - firstPartSize;
 			long partCount = (firstPartSize > 0) ? 1 : 0;
