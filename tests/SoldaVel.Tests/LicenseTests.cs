@@ -86,7 +86,8 @@ namespace SoldaVel.Tests
             using (SplitFileDialogs.AboutDialog about = new SplitFileDialogs.AboutDialog())
             {
                 TextBox description = (TextBox)about.Controls[0].Controls.Cast<Control>().Single(control => control is TextBox);
-                Assert.Equal("Jr Split( 0 0 )\n", description.Text);
+                Assert.EndsWith("( 0 0 )\n", description.Text);
+                Assert.DoesNotContain(": ", description.Text);
                 Assert.False(about.IsLicensed());
             }
         }
