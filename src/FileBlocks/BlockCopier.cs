@@ -60,6 +60,9 @@ namespace FileBlocks
 				catch (Exception ex)
 				{
 					TaskLog.Exception(ex);
+					// Streams opened before the failure are closed, so no file stays locked.
+					(w.Data as BlockCopyJob).FileBlockInfo.SourceStream?.Close();
+					(w.Data as BlockCopyJob).FileBlockInfo.TargetStream?.Close();
 					// AsyncEnd still runs on failure so the task is always reported finished.
 					AsyncEnd(w);
 				}
@@ -93,8 +96,9 @@ namespace FileBlocks
 					int bytes = BlockInfo.BlockSize;
 					// Remaining bytes are Length minus what was consumed since Position. With
 					// Position 1000, Length 2500 and BlockSize 1000, after the first read the
-					// stream sits at 2000, so 1500 remain and 1000 are requested.
-					long numBytesToRead = job.FileBlockInfo.Length -
+					// stream sits at 2000, so 1500 remain and 1000 are requested. A read of zero
+					// bytes means the source ended early, so nothing remains.
+					long numBytesToRead = job.FileBlockInfo.BufferSize == 0 ? 0 : job.FileBlockInfo.Length -
 						(job.FileBlockInfo.TotalLength - job.FileBlockInfo.Position);
 					if (numBytesToRead < BlockInfo.BlockSize)
 						bytes = (int)numBytesToRead;
@@ -129,6 +133,8 @@ namespace FileBlocks
 				catch (Exception ex)
 				{
 					TaskLog.Exception(ex);
+					(w.Data as BlockCopyJob).FileBlockInfo.SourceStream?.Close();
+					(w.Data as BlockCopyJob).FileBlockInfo.TargetStream?.Close();
 					AsyncEnd(w);
 				}
 			}

@@ -43,18 +43,21 @@ namespace SoldaVel {
         }
         protected virtual void DrawText() {
             if (BackgroundImage != null) {
-                using (Graphics graphics = Graphics.FromImage(BackgroundImage)) {
-                    StringFormat format = new StringFormat();
+                using (Graphics graphics = Graphics.FromImage(BackgroundImage))
+                using (StringFormat format = new StringFormat())
+                using (SolidBrush brush = new SolidBrush(this.ForeColor)) {
                     format.Alignment = StringAlignment.Center;
                     Rectangle textBounds = this.ClientRectangle;
                     // Offsetting by half the spare height centres the text vertically; for a
                     // 23-pixel control and a 13-pixel text height the offset is 5.
                     textBounds.Offset(0, (int)(this.ClientRectangle.Height - graphics.MeasureString(buttonText, Font).Height) / 2);
-                    graphics.DrawString(buttonText, Font, new SolidBrush(this.ForeColor), (RectangleF)textBounds, format);
+                    graphics.DrawString(buttonText, Font, brush, (RectangleF)textBounds, format);
                 }
             }
         }
         protected override void AssignBackgroundIndex(int index) {
+            // The previous image is this control's own copy, so it is released once replaced.
+            Image previous = this.BackgroundImage;
             if (this.BackgroundImageLayout == ImageLayout.Stretch) {
                 int width = this.ClientSize.Width;
                 int height = this.ClientSize.Height;
@@ -76,6 +79,7 @@ namespace SoldaVel {
                 // shared image in the list.
                 this.BackgroundImage = (Image)ImageList.Images[index].Clone();
             }
+            previous?.Dispose();
         }
         private void ButtonUserControl_MouseDown(object sender, MouseEventArgs e) {
             StateChecked = true;

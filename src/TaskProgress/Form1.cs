@@ -68,10 +68,12 @@ namespace ProgressReporting
 
         /// <summary>
         /// Truncates toward zero, so 350 of 1,000 bytes gives 35. The result reaches 100 only when
-        /// BytesDone() equals TotalBytes.
+        /// BytesDone() equals TotalBytes, and is 0 while TotalBytes is 0.
         /// </summary>
         public int Percent()
         {
+            if (TotalBytes == 0)
+                return 0;
             return (int)(100.0 * (((double)BytesDone()) / ((double)TotalBytes)));
         }
 
@@ -677,20 +679,20 @@ namespace FileUtilities
         {
             // Adds group separators from the current culture. For example, 1234567 becomes
             // "1,234,567" with a comma separator.
-            return String.Format("{0:#,#}", e);
+            return String.Format("{0:#,0}", e);
         }
 
         // returns free space on drive
         public static long GetFreeSpace(string e)
         {
             long freeSpace = 0;
-            // The root name, such as "C:\", must match DriveInfo.Name exactly. A path whose root
-            // matches no drive gives 0 free bytes.
+            // The root name, such as "C:\", must match DriveInfo.Name, ignoring case. A path whose
+            // root matches no drive gives 0 free bytes.
             string rootName = new DirectoryInfo(e).Root.FullName;
 
             foreach (DriveInfo info in DriveInfo.GetDrives())
             {
-                if (info.Name == rootName)
+                if (string.Equals(info.Name, rootName, StringComparison.OrdinalIgnoreCase))
                 {
                     freeSpace = info.AvailableFreeSpace;
                     break;
@@ -785,19 +787,19 @@ namespace SoldaVel
                 {
                     mutex = new System.Threading.Mutex(false, mutexName);
                     // Takes ownership, so the mutex stays in existence until Close releases the
-                    // handle.
-                    mutex.WaitOne();
-                    GC.KeepAlive(mutex);
-                    return true;
+                    // handle. A copy started at the same moment finds it owned and does not wait.
+                    if (mutex.WaitOne(0))
+                    {
+                        GC.KeepAlive(mutex);
+                        return true;
+                    }
                 }
-                else
-                {
-                    // A copy is already running. This instance drops its handle and reports that
-                    // it is not the first.
-                    mutex.Close();
-                    mutex = null;
-                    return false;
-                }
+
+                // A copy is already running. This instance drops its handle and reports that it is
+                // not the first.
+                mutex.Close();
+                mutex = null;
+                return false;
             }
         }
 

@@ -119,6 +119,16 @@ namespace SoldaVel.Tests
         }
 
         [Fact]
+        public void ASourceShorterThanItsPartsStillEndsTheRun()
+        {
+            string path = MakeFile(1000);
+            DispatcherProgress progress = WaitForEnd(StartSplit(path, 3000, 1024, 0, 3));
+
+            Assert.Equal(3, progress.LastBytes);
+            Assert.Equal(new long[] { 1000, 0, 0 }, Parts().Select(part => new FileInfo(part).Length));
+        }
+
+        [Fact]
         public void ProgressFiguresTruncateAndCountKilobytesPerSecond()
         {
             DispatcherProgress progress = new DispatcherProgress();
