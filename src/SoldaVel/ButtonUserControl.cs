@@ -288,16 +288,16 @@ namespace Configuration {
             CancelMessage = ProcessMemory.DecodeString(8728);
             DefaultOutputName = ProcessMemory.DecodeString(8768);
         }
-        public static class FileSizeLimits {
-            public static long SmallFileLimit;
-            public static long MediumFileLimit;
-            public static long LargeFileLimit;
-            static FileSizeLimits() {
-                // The three limits are preset part sizes: 1457664 bytes is 1423.5 KiB, 734003200
-                // bytes is 700 MiB, and 4706076672 bytes is about 4.38 GiB.
-                SmallFileLimit = 1457664L;
-                MediumFileLimit = 734003200L;
-                LargeFileLimit = 4706076672L;
+        public static class PartSizePresets {
+            public static long SmallPartSize;
+            public static long MediumPartSize;
+            public static long LargePartSize;
+            static PartSizePresets() {
+                // 1457664 bytes is 1423.5 KiB, 734003200 bytes is 700 MiB, and 4706076672 bytes is
+                // about 4.38 GiB.
+                SmallPartSize = 1457664L;
+                MediumPartSize = 734003200L;
+                LargePartSize = 4706076672L;
             }
         }
         /// <summary>
@@ -306,17 +306,17 @@ namespace Configuration {
         /// </summary>
         public static class SettingKeys {
             public static string ExpectedCountKey;
-            public static string OutputPathKey;
-            public static string FileNameKey;
             public static string PartSizeKey;
-            public static string ThreadKey;
+            public static string FirstPartSizeKey;
+            public static string FileSizeKey;
+            public static string CutTypeKey;
             public static string SourcePathKey;
             static SettingKeys() {
                 ExpectedCountKey = ProcessMemory.DecodeString(8784);
-                OutputPathKey = ProcessMemory.DecodeString(8808);
-                FileNameKey = ProcessMemory.DecodeString(8830);
-                PartSizeKey = ProcessMemory.DecodeString(8862);
-                ThreadKey = ProcessMemory.DecodeString(8896);
+                PartSizeKey = ProcessMemory.DecodeString(8808);
+                FirstPartSizeKey = ProcessMemory.DecodeString(8830);
+                FileSizeKey = ProcessMemory.DecodeString(8862);
+                CutTypeKey = ProcessMemory.DecodeString(8896);
                 SourcePathKey = ProcessMemory.DecodeString(8930);
             }
         }

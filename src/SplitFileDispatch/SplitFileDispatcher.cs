@@ -25,63 +25,63 @@ namespace SplitFileDispatch
 
 			ProgressReporting.DispatcherProgress dispatcherProgressInfo = (ProgressReporting.DispatcherProgress)this.dispatcherProgressInfo;
 
-			dispatcherProgressInfo.TotalBytes = (Int64)Settings[Settings2.SettingKeys.PartSizeKey];
+			dispatcherProgressInfo.TotalBytes = (Int64)Settings[Settings2.SettingKeys.FileSizeKey];
 			string filename = (string)Settings[Settings2.SettingKeys.SourcePathKey];
 
-			Int64 fSize = dispatcherProgressInfo.TotalBytes;
-			string cutType = (string)Settings[Settings2.SettingKeys.ThreadKey];
-			Int64 cutValue = (Int64)Settings[Settings2.SettingKeys.OutputPathKey];
-			Int64 secondCutValue = (Int64)Settings[Settings2.SettingKeys.FileNameKey];
+			Int64 bytesLeft = dispatcherProgressInfo.TotalBytes;
+			string cutType = (string)Settings[Settings2.SettingKeys.CutTypeKey];
+			Int64 partSize = (Int64)Settings[Settings2.SettingKeys.PartSizeKey];
+			Int64 firstPartSize = (Int64)Settings[Settings2.SettingKeys.FirstPartSizeKey];
 			Int64 numBlocks = (Int64)Settings[Settings2.SettingKeys.ExpectedCountKey];
 			Int64 numBytes = 0;
 
 			for (int i = 1; i <= numBlocks; i++){
-				SplitTask _task = new SplitTask(TaskUtils.GenerateUniqueName());
+				SplitTask task = new SplitTask(TaskUtils.GenerateUniqueName());
 
-				TaskModels.BlockCopyJob task = (TaskModels.BlockCopyJob)_task.Data;
-				task.FileBlockInfo.BlockNumber = i;
-				// First part uses secondCutValue when it is non-zero and every later part uses
-				// cutValue; offset advances by the nominal size even when the last part is
+				TaskModels.BlockCopyJob job = (TaskModels.BlockCopyJob)task.Data;
+				job.FileBlockInfo.BlockNumber = i;
+				// First part uses firstPartSize when it is non-zero and every later part uses
+				// partSize; Position advances by the nominal size even when the last part is
 				// shorter.
-				task.FileBlockInfo.SourcePath = filename;
+				job.FileBlockInfo.SourcePath = filename;
 				// Suffix is zero-padded to the digit count of numBlocks, so 12 parts give
 				// ".seg01.01" to ".seg01.12" and names sort in part order.
-				task.FileBlockInfo.PartFileName = filename + ".seg01." + i.ToString().PadLeft(numBlocks.ToString().Length, '0');
-				task.FileBlockInfo.Position = numBytes;
-				if (0 != secondCutValue && 1 == i) {
-					numBytes += secondCutValue;
-					// Remaining size caps bytesToCopy, e.g. fSize 250 with cutValue 100 gives
+				job.FileBlockInfo.PartFileName = filename + ".seg01." + i.ToString().PadLeft(numBlocks.ToString().Length, '0');
+				job.FileBlockInfo.Position = numBytes;
+				if (0 != firstPartSize && 1 == i) {
+					numBytes += firstPartSize;
+					// Remaining size caps Length, e.g. bytesLeft 250 with partSize 100 gives
 					// parts of 100, 100, 50.
-					if (fSize < secondCutValue) {
-						task.FileBlockInfo.Length = fSize;
+					if (bytesLeft < firstPartSize) {
+						job.FileBlockInfo.Length = bytesLeft;
 					} else {
-						task.FileBlockInfo.Length = secondCutValue;
+						job.FileBlockInfo.Length = firstPartSize;
 					}
 				} else {
-					numBytes += cutValue;
-					if (fSize < cutValue) {
-						task.FileBlockInfo.Length = fSize;
+					numBytes += partSize;
+					if (bytesLeft < partSize) {
+						job.FileBlockInfo.Length = bytesLeft;
 					} else {
-						task.FileBlockInfo.Length = cutValue;
+						job.FileBlockInfo.Length = partSize;
 					}
 				}
-				// fSize can go negative after the last part; no later iteration reads it while
+				// bytesLeft can go negative after the last part; no later iteration reads it while
 				// numBlocks matches the sizes.
-				if (0 != secondCutValue && 1 == i) {
-					fSize -= secondCutValue;
+				if (0 != firstPartSize && 1 == i) {
+					bytesLeft -= firstPartSize;
 				} else {
-					fSize -= cutValue;
+					bytesLeft -= partSize;
 				}
-				TaskProcessors["#FileSliceProcessor"].AddTask(_task);
-				AddActiveTask(_task);
+				TaskProcessors["#FileSliceProcessor"].AddTask(task);
+				AddActiveTask(task);
 				IncTotalTasksCount();
 			}
 
 			// The merger learns the part count and source path here, before base.Start lets any
 			// task reach it.
-			TaskProcessor fmp = TaskProcessors["#FileMergerProcessor"];
-			fmp.Settings[Settings2.SettingKeys.ExpectedCountKey] = numBlocks;
-			fmp.Settings[Settings2.SettingKeys.SourcePathKey] = filename;
+			TaskProcessor merger = TaskProcessors["#FileMergerProcessor"];
+			merger.Settings[Settings2.SettingKeys.ExpectedCountKey] = numBlocks;
+			merger.Settings[Settings2.SettingKeys.SourcePathKey] = filename;
 
 			// Progress counters reset on every Start so a rerun does not add to the previous
 			// totals.

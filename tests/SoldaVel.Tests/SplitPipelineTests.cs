@@ -42,10 +42,10 @@ namespace SoldaVel.Tests
         private static SplitFileDispatcher StartSplit(string path, long fileSize, long partSize, long firstPartSize, long partCount)
         {
             SplitFileDispatcher dispatcher = new SplitFileDispatcher();
-            dispatcher.Settings[Settings2.SettingKeys.PartSizeKey] = fileSize;
+            dispatcher.Settings[Settings2.SettingKeys.FileSizeKey] = fileSize;
             dispatcher.Settings[Settings2.SettingKeys.SourcePathKey] = path;
-            dispatcher.Settings[Settings2.SettingKeys.OutputPathKey] = partSize;
-            dispatcher.Settings[Settings2.SettingKeys.FileNameKey] = firstPartSize;
+            dispatcher.Settings[Settings2.SettingKeys.PartSizeKey] = partSize;
+            dispatcher.Settings[Settings2.SettingKeys.FirstPartSizeKey] = firstPartSize;
             dispatcher.Settings[Settings2.SettingKeys.ExpectedCountKey] = partCount;
             dispatcher.Start();
             return dispatcher;

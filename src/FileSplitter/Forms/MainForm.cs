@@ -40,7 +40,7 @@ namespace FileSplitter.Forms
 		private ImageList buttonImages;
 
 		// the part sizes offered before "Custom"
-		private static readonly long[] partSizePresets = { Settings2.FileSizeLimits.SmallFileLimit, Settings2.FileSizeLimits.MediumFileLimit, Settings2.FileSizeLimits.LargeFileLimit };
+		private static readonly long[] partSizePresets = { Settings2.PartSizePresets.SmallPartSize, Settings2.PartSizePresets.MediumPartSize, Settings2.PartSizePresets.LargePartSize };
 
 		internal readonly SplitFileDispatch.SplitFileDispatcher dispatcher = new SplitFileDispatch.SplitFileDispatcher();
 
@@ -319,10 +319,10 @@ namespace FileSplitter.Forms
 				partCount += (rest + partSize - 1) / partSize;
 			}
 
-			dispatcher.Settings[Settings2.SettingKeys.PartSizeKey] = fileSize;
+			dispatcher.Settings[Settings2.SettingKeys.FileSizeKey] = fileSize;
 			dispatcher.Settings[Settings2.SettingKeys.SourcePathKey] = path;
-			dispatcher.Settings[Settings2.SettingKeys.OutputPathKey] = partSize;
-			dispatcher.Settings[Settings2.SettingKeys.FileNameKey] = firstPartSize;
+			dispatcher.Settings[Settings2.SettingKeys.PartSizeKey] = partSize;
+			dispatcher.Settings[Settings2.SettingKeys.FirstPartSizeKey] = firstPartSize;
 			dispatcher.Settings[Settings2.SettingKeys.ExpectedCountKey] = partCount;
 			progressBar.Value = 0;
 			statusLabel.Text = string.Empty;
