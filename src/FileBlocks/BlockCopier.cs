@@ -13,19 +13,19 @@ namespace FileBlocks
 	internal class BlockCopier : Engine.MultiThreading.TaskProcessor
 	{
 		[MethodImpl(MethodImplOptions.NoInlining)]
-		public BlockCopier(string e, AutoResetEvent @as) : base(e, @as)
+		public BlockCopier(string name, AutoResetEvent resetEvent) : base(name, resetEvent)
 		{	this.ListExecLimit = 1;this.Mode = Engine.MultiThreading.TaskShared.TaskExecutorMode.Parallel;}
 
 		[MethodImpl(MethodImplOptions.NoInlining)]
-		protected override void AsyncStart(object e)
+		protected override void AsyncStart(object state)
 		{
 			if (Memory.ProcessMemory.VerifyBlock(136))
 			{
-				SplitTask w = (SplitTask)e;
+				SplitTask task = (SplitTask)state;
 
 				try
 				{
-					BlockCopyJob job = w.Data as BlockCopyJob;
+					BlockCopyJob job = task.Data as BlockCopyJob;
 
 
 					// The source is opened per job; the part file gets only the span from Position
@@ -55,34 +55,34 @@ namespace FileBlocks
 					infile.Seek(job.FileBlockInfo.Position, SeekOrigin.Begin);
 					// The read completes in OnBlockRead, carrying the task as state so each
 					// callback finds its own job.
-					infile.BeginRead(job.FileBlockInfo.Buffer, 0, bytes, OnBlockRead, w);
+					infile.BeginRead(job.FileBlockInfo.Buffer, 0, bytes, OnBlockRead, task);
 				}
 				catch (Exception ex)
 				{
 					TaskLog.Exception(ex);
 					// Streams opened before the failure are closed, so no file stays locked.
-					(w.Data as BlockCopyJob).FileBlockInfo.SourceStream?.Close();
-					(w.Data as BlockCopyJob).FileBlockInfo.TargetStream?.Close();
+					(task.Data as BlockCopyJob).FileBlockInfo.SourceStream?.Close();
+					(task.Data as BlockCopyJob).FileBlockInfo.TargetStream?.Close();
 					// AsyncEnd still runs on failure so the task is always reported finished.
-					AsyncEnd(w);
+					AsyncEnd(task);
 				}
 			}
 		}
 
 		[MethodImpl(MethodImplOptions.NoInlining)]
-		void OnBlockRead(IAsyncResult e)
+		void OnBlockRead(IAsyncResult result)
 		{
 			if (Memory.ProcessMemory.VerifyBlock(140))
 			{
-				SplitTask w = (SplitTask)e.AsyncState;
+				SplitTask task = (SplitTask)result.AsyncState;
 				try
 				{
-					BlockCopyJob job = w.Data as BlockCopyJob;
+					BlockCopyJob job = task.Data as BlockCopyJob;
 
 					FileStream infile = job.FileBlockInfo.SourceStream;
 
 					job.FileBlockInfo.BufferSize =
-						job.FileBlockInfo.SourceStream.EndRead(e);
+						job.FileBlockInfo.SourceStream.EndRead(result);
 					job.FileBlockInfo.TotalLength = infile.Position;
 
 					FileStream outfile = job.FileBlockInfo.TargetStream;
@@ -112,7 +112,7 @@ namespace FileBlocks
 							job.FileBlockInfo.Buffer,
 							0,
 							bytes,
-							OnBlockRead, w
+							OnBlockRead, task
 						);
 					}
 					else
@@ -126,16 +126,16 @@ namespace FileBlocks
 
 						job.FileBlockInfo.SourceStream = null;
 						job.FileBlockInfo.TargetStream = null;
-						AsyncEnd(w);
+						AsyncEnd(task);
 					}
 
 				}
 				catch (Exception ex)
 				{
 					TaskLog.Exception(ex);
-					(w.Data as BlockCopyJob).FileBlockInfo.SourceStream?.Close();
-					(w.Data as BlockCopyJob).FileBlockInfo.TargetStream?.Close();
-					AsyncEnd(w);
+					(task.Data as BlockCopyJob).FileBlockInfo.SourceStream?.Close();
+					(task.Data as BlockCopyJob).FileBlockInfo.TargetStream?.Close();
+					AsyncEnd(task);
 				}
 			}
 		}

@@ -16,12 +16,12 @@ namespace SplitFileDialogs
 		/// <summary>
 		/// Releases designer components only on explicit disposal, never from the finalizer path.
 		/// </summary>
-		protected override void Dispose(bool e)
+		protected override void Dispose(bool disposing)
 		{
-			if (e && components != null) {
+			if (disposing && components != null) {
 				components.Dispose();
 			}
-			base.Dispose(e);
+			base.Dispose(disposing);
 		}
 
 		private System.Windows.Forms.Panel mainPanel;
@@ -36,7 +36,7 @@ namespace SplitFileDialogs
 
 		private void InitializeComponent()
 		{
-			System.ComponentModel.ComponentResourceManager e = new System.ComponentModel.ComponentResourceManager(typeof(AboutDialog));
+			System.ComponentModel.ComponentResourceManager resources = new System.ComponentModel.ComponentResourceManager(typeof(AboutDialog));
 			mainPanel = new System.Windows.Forms.Panel();
 			labelChangelog = new System.Windows.Forms.Label();
 			linkLabelClipperSite = new System.Windows.Forms.LinkLabel();
@@ -51,7 +51,7 @@ namespace SplitFileDialogs
 			// 
 			// mainPanel
 			// 
-			mainPanel.BackgroundImage = (System.Drawing.Image)e.GetObject("mainPanel.BackgroundImage");
+			mainPanel.BackgroundImage = (System.Drawing.Image)resources.GetObject("mainPanel.BackgroundImage");
 			mainPanel.BackgroundImageLayout = System.Windows.Forms.ImageLayout.Stretch;
 			mainPanel.Controls.Add(this.labelChangelog);
 			mainPanel.Controls.Add(this.linkLabelClipperSite);
@@ -233,7 +233,7 @@ namespace SplitFileDialogs
 			return ((System.Reflection.AssemblyCompanyAttribute)customAttributes[0]).Company;
 		}
 
-		private void linkLabelClipperSite_LinkClicked(object e, System.Windows.Forms.LinkLabelLinkClickedEventArgs eArgs)
+		private void linkLabelClipperSite_LinkClicked(object sender, System.Windows.Forms.LinkLabelLinkClickedEventArgs e)
 		{
 			FileUtilities.FileSystemHelper.OpenPath("http://www.segmenttool.example/download");
 		}

@@ -61,9 +61,9 @@ namespace ProgressReporting
         }
 
         // set previously completed size
-        public void SetBaseBytes(long e)
+        public void SetBaseBytes(long bytes)
         {
-            baseBytes = e;
+            baseBytes = bytes;
         }
 
         /// <summary>
@@ -364,9 +364,9 @@ namespace SoldaVel
             InitializeComponent();
         }
 
-        private void SetBackground(Image e)
+        private void SetBackground(Image image)
         {
-            BackgroundImage = e;
+            BackgroundImage = image;
         }
 
         protected void RegionUserControl_MouseLeave(object sender, EventArgs e)
@@ -675,20 +675,20 @@ namespace FileUtilities
 {
     internal static class FileSystemHelper
     {
-        public static string FormatBytes(long e)
+        public static string FormatBytes(long bytes)
         {
             // Adds group separators from the current culture. For example, 1234567 becomes
             // "1,234,567" with a comma separator.
-            return String.Format("{0:#,0}", e);
+            return String.Format("{0:#,0}", bytes);
         }
 
         // returns free space on drive
-        public static long GetFreeSpace(string e)
+        public static long GetFreeSpace(string path)
         {
             long freeSpace = 0;
             // The root name, such as "C:\", must match DriveInfo.Name, ignoring case. A path whose
             // root matches no drive gives 0 free bytes.
-            string rootName = new DirectoryInfo(e).Root.FullName;
+            string rootName = new DirectoryInfo(path).Root.FullName;
 
             foreach (DriveInfo info in DriveInfo.GetDrives())
             {
@@ -703,20 +703,20 @@ namespace FileUtilities
         }
 
         // bytes to MB
-        public static int ToMegabytes(long e)
+        public static int ToMegabytes(long bytes)
         {
             // 1,048,576 is 1024 × 1024. The result is rounded, not truncated, so 1,600,000 bytes
             // gives 2.
-            return (int)Math.Round((double)e / 1048576.0);
+            return (int)Math.Round((double)bytes / 1048576.0);
         }
 
-        public static void OpenPath(string e)
+        public static void OpenPath(string path)
         {
             // Any failure to open the path is ignored, so callers get no sign that it did not
             // open.
             try
             {
-                System.Diagnostics.Process.Start(e);
+                System.Diagnostics.Process.Start(path);
             }
             catch
             {

@@ -6,17 +6,17 @@ namespace WindowInterop
 
     internal abstract class WindowZOrder
     {
-        public const uint FlagBit1 = 1;
-        public const uint FlagBit2 = 2;
-        public const uint FlagBit4 = 4;
-        public const uint FlagBit8 = 8;
-        public const uint FlagBit16 = 0x10;
-        public const uint FlagBit32 = 0x20;
-        public const uint FlagBit64 = 0x40;
-        public const uint FlagBit128 = 0x80;
-        public const uint FlagBit256 = 0x100;
-        public const uint FlagBit512 = 0x200;
-        public const uint FlagBit1024 = 0x400;
+        public const uint SwpNoSize = 1;
+        public const uint SwpNoMove = 2;
+        public const uint SwpNoZOrder = 4;
+        public const uint SwpNoRedraw = 8;
+        public const uint SwpNoActivate = 0x10;
+        public const uint SwpFrameChanged = 0x20;
+        public const uint SwpShowWindow = 0x40;
+        public const uint SwpHideWindow = 0x80;
+        public const uint SwpNoCopyBits = 0x100;
+        public const uint SwpNoOwnerZOrder = 0x200;
+        public const uint SwpNoSendChanging = 0x400;
         public const uint FlagNone = 0;
         public const uint AltFlagBit1 = 1;
         public const uint AltFlagBit2 = 2;
@@ -26,20 +26,20 @@ namespace WindowInterop
         public static readonly IntPtr HwndBottom;
 
         [DllImport("user32.dll")]
-        public static extern bool SetWindowPos(IntPtr p0, IntPtr p1, int p2, int p3, int p4, int p5, uint p6);
+        public static extern bool SetWindowPos(IntPtr hWnd, IntPtr hWndInsertAfter, int x, int y, int cx, int cy, uint uFlags);
         [DllImport("user32.dll")]
-        public static extern IntPtr GetTopWindow(IntPtr p0);
+        public static extern IntPtr GetTopWindow(IntPtr hWnd);
         [DllImport("user32.dll")]
-        public static extern IntPtr GetWindow(IntPtr p0, uint p1);
+        public static extern IntPtr GetWindow(IntPtr hWnd, uint uCmd);
         [MethodImpl(MethodImplOptions.NoInlining)]
-        public static void ToggleTopmost(IntPtr e)
+        public static void ToggleTopmost(IntPtr handle)
         {
             // Making the window topmost and then immediately non-topmost leaves it in front of
             // every other non-topmost window without keeping it pinned; reversing the two calls
-            // would leave it topmost. 0x203 combines FlagBit1, FlagBit2 and FlagBit512, so the
-            // zero position and size arguments are ignored.
-            SetWindowPos(e, HwndTopmost, 0, 0, 0, 0, 0x203);
-            SetWindowPos(e, HwndNoTopmost, 0, 0, 0, 0, 0x203);
+            // would leave it topmost. SwpNoSize and SwpNoMove make the zero position and size
+            // arguments ignored.
+            SetWindowPos(handle, HwndTopmost, 0, 0, 0, 0, SwpNoSize | SwpNoMove | SwpNoOwnerZOrder);
+            SetWindowPos(handle, HwndNoTopmost, 0, 0, 0, 0, SwpNoSize | SwpNoMove | SwpNoOwnerZOrder);
         }
 
         static WindowZOrder()
