@@ -10,7 +10,6 @@ using BlockInfos;
 using Configuration;
 using Memory;
 using SplitTaskDatas;
-using SplitTasks;
 using TaskModels;
 using TaskProgress;
 
@@ -51,7 +50,7 @@ namespace SoldaVel {
                     // Offsetting by half the spare height centres the text vertically; for a
                     // 23-pixel control and a 13-pixel text height the offset is 5.
                     textBounds.Offset(0, (int)(this.ClientRectangle.Height - graphics.MeasureString(buttonText, Font).Height) / 2);
-                    graphics.DrawString(buttonText, Font, brush, (RectangleF)textBounds, format);
+                    graphics.DrawString(buttonText, Font, brush, textBounds, format);
                 }
             }
         }
@@ -168,7 +167,6 @@ namespace FileSplitting {
             this.expectedCount = expectedCount;
         }
         protected override void ExecutingInThreadPool(object e) {
-            SplitTask task = (SplitTask)e;
             try {
                 completedCount++;
                 // The manifest is written once, when the count of finished tasks reaches the
@@ -192,13 +190,10 @@ namespace FileSplitting {
                 manifest.Append(ProcessMemory.DecodeString(7832) + sourceFileName + ProcessMemory.DecodeString(7860) + sourceFileName + ProcessMemory.DecodeString(7882) + Environment.NewLine);
                 manifest.Append(ProcessMemory.DecodeString(7888) + Environment.NewLine + ProcessMemory.DecodeString(7902) + Environment.NewLine);
                 using (FileStream stream = new FileStream(manifestPath, FileMode.Create, FileAccess.Write)) {
-                    byte[] bytes = new byte[manifest.Length];
                     // Code page 866 is used for the manifest text; on .NET Framework this encoding
                     // is available without registering a provider.
                     Encoding encoding = Encoding.GetEncoding(866);
-                    // The array allocated above is replaced here; the byte count comes from the
-                    // encoder, not from the character count.
-                    bytes = encoding.GetBytes(manifest.ToString());
+                    byte[] bytes = encoding.GetBytes(manifest.ToString());
                     stream.Write(bytes, 0, bytes.Length);
                 }
             } catch (Exception ex) {

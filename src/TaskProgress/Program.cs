@@ -123,10 +123,9 @@ namespace SoldaVel
 
         protected override void OnKeyDown(KeyEventArgs e)
         {
-            // Key codes 109 and 189 are the numpad and main minus keys, and 188 and 190 are comma
-            // and period. Blocking them keeps signs, decimals and group separators out of the
-            // text.
-            if (e.KeyValue == 109 || e.KeyValue == 189 || e.KeyValue == 188 || e.KeyValue == 190)
+            // Blocking both minus keys, comma and period keeps signs, decimals and group
+            // separators out of the text.
+            if (e.KeyCode == Keys.Subtract || e.KeyCode == Keys.OemMinus || e.KeyCode == Keys.Oemcomma || e.KeyCode == Keys.OemPeriod)
             {
                 e.SuppressKeyPress = true;
             }
