@@ -166,7 +166,7 @@ namespace FileSplitting {
             completedCount = 0L;
             this.expectedCount = expectedCount;
         }
-        protected override void ExecutingInThreadPool(object e) {
+        protected override void ExecutingInThreadPool(object task) {
             try {
                 completedCount++;
                 // The manifest is written once, when the count of finished tasks reaches the
@@ -178,7 +178,7 @@ namespace FileSplitting {
             } finally {
                 // The base handler runs in finally so the task is completed even when the manifest
                 // step throws.
-                base.ExecutingInThreadPool(e);
+                base.ExecutingInThreadPool(task);
             }
         }
         /// <summary>
